@@ -58,6 +58,64 @@ namespace Lss.Sdk.FileServer.Tests
             Assert.Matches("^" + this.services.BaseAddress + "Files/[0-9a-f]{32}$", downloadUrl);
         }
 
+        [Fact]
+        public void DownloadReturnsTheBytesOnceAsNamedAttachment()
+        {
+            string downloadUrl = this.Upload("{\"FileName\":\"Отчёт 1.txt\",\"Base64Data\":\"AQID\"}");
+
+            HttpResponseMessage first = this.services.Client.GetAsync(downloadUrl).Result;
+            Assert.True(first.IsSuccessStatusCode);
+            Assert.Equal(new byte[] { 1, 2, 3 }, first.Content.ReadAsByteArrayAsync().Result);
+            Assert.Equal("application/octet-stream", first.Content.Headers.ContentType.MediaType);
+            Assert.Equal(
+                "attachment; filename*=UTF-8''%D0%9E%D1%82%D1%87%D1%91%D1%82%201.txt",
+                string.Join(", ", first.Content.Headers.GetValues("Content-Disposition")));
+
+            HttpResponseMessage second = this.services.Client.GetAsync(downloadUrl).Result;
+            Assert.False(second.IsSuccessStatusCode);
+        }
+
+        [Fact]
+        public void PreflightAnswersEmpty()
+        {
+            var request = new HttpRequestMessage(HttpMethod.Options, this.services.BaseAddress + "Files");
+            HttpResponseMessage response = this.services.Client.SendAsync(request).Result;
+
+            Assert.True(response.IsSuccessStatusCode);
+            Assert.Empty(response.Content.ReadAsByteArrayAsync().Result);
+        }
+
+        [Fact]
+        public void StartOnTakenPortLeavesProgramRunningInErrorState()
+        {
+            var second = new ApllicationServiceProvider(new TrayNotifier(), new WcfFileService());
+
+            second.StartServices();
+            second.StopServices();
+
+            // The services that hold the port go on serving.
+            this.Upload("{\"FileName\":\"a.txt\",\"Base64Data\":\"AQID\"}");
+        }
+
+        [Fact]
+        public void UploadRefusesNullRequestBlankNameBlankDataAndInvalidBase64()
+        {
+            string[] requests =
+            {
+                "null",
+                "{\"FileName\":\" \",\"Base64Data\":\"AQID\"}",
+                "{\"FileName\":\"a.txt\",\"Base64Data\":\" \"}",
+                "{\"FileName\":\"a.txt\",\"Base64Data\":\"not base64!\"}",
+            };
+
+            foreach (string json in requests)
+            {
+                HttpResponseMessage response = this.Post(json);
+                Assert.False(response.IsSuccessStatusCode, json);
+                Assert.DoesNotContain("DownloadUrl", response.Content.ReadAsStringAsync().Result);
+            }
+        }
+
         private HttpResponseMessage Post(string json)
         {
             var content = new StringContent(json, Encoding.UTF8, "application/json");
