@@ -6,25 +6,12 @@ namespace Lantevan.Lss.Common.DotNet4Emulation
     public static class StringUtils
     {
         /// <summary>
-        /// True for null, an empty string or a string of white-space characters only, as .NET 4's
-        /// string.IsNullOrWhiteSpace.
+        /// True for null, an empty string or a string of white-space characters only; on .NET 4 and
+        /// later this is string.IsNullOrWhiteSpace itself.
         /// </summary>
         public static bool IsNullOrWhiteSpace(string value)
         {
-            if (value == null)
-            {
-                return true;
-            }
-
-            foreach (char character in value)
-            {
-                if (!char.IsWhiteSpace(character))
-                {
-                    return false;
-                }
-            }
-
-            return true;
+            return string.IsNullOrWhiteSpace(value);
         }
     }
 }
