@@ -20,7 +20,7 @@ namespace Lss.Sdk.FileServer.Infrastructure
 
         static BinaryDataStorage()
         {
-            var specialFolder = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData);
+            var specialFolder = Environment.GetFolderPath(FolderType);
             storageFolder = Path.Combine(Path.Combine(specialFolder, AppName), StorageName);
         }
 
