@@ -4,8 +4,7 @@ namespace Lss.Sdk.FileServer.Infrastructure
     {
         public static string CombineUri(string absoluteUri, string extraPath)
         {
-            var template = "{0}/{1}";
-            return string.Format(template, absoluteUri.TrimEnd('/'), extraPath.TrimStart('/'));
+            return string.Format("{0}/{1}", absoluteUri.TrimEnd('/'), extraPath.TrimStart('/'));
         }
     }
 }
